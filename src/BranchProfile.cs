@@ -1,0 +1,7 @@
+namespace IXRARIO.DAL
+{
+    public class BranchProfile
+    {
+        public decimal ID { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace IXRARIO.DAL
+{
+    public class MenuPermission
+    {
+        public decimal ID { get; set; }
+    }
+}

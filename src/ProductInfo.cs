@@ -1,0 +1,7 @@
+namespace IXRARIO.DAL
+{
+    public class ProductInfo
+    {
+        public decimal ID { get; set; }
+    }
+}
