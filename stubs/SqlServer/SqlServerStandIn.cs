@@ -89,14 +89,15 @@ namespace IXRARIO.DAL.Stubs
                         else if (type == 0x0E)
                         {
                             int request = BitConverter.ToUInt16(message, at);
-                            if (request == 5)
+                            bool begin = request == 5;
+                            if (begin)
                             {
                                 transaction = Interlocked.Increment(ref lastTransaction);
                             }
-                            var change = new byte[] { 0xE3, 0x0B, 0x00, (byte)(request == 5 ? 8 : request == 7 ? 9 : 10), (byte)(request == 5 ? 8 : 0), 8, 0, 0, 0, 0, 0, 0, 0, 0 };
-                            BitConverter.GetBytes(transaction).CopyTo(change, request == 5 ? 5 : 6);
+                            var change = new byte[] { 0xE3, 0x0B, 0x00, (byte)(begin ? 8 : request == 7 ? 9 : 10), (byte)(begin ? 8 : 0), 8, 0, 0, 0, 0, 0, 0, 0, 0 };
+                            BitConverter.GetBytes(transaction).CopyTo(change, begin ? 5 : 6);
                             reply.Write(change);
-                            Run(db, request == 5 ? "BEGIN" : request == 7 ? "COMMIT" : "ROLLBACK", null, null, reply);
+                            Run(db, begin ? "BEGIN" : request == 7 ? "COMMIT" : "ROLLBACK", null, null, reply);
                         }
                         Send(stream, ((MemoryStream)reply.BaseStream).ToArray());
                     }
@@ -199,19 +200,22 @@ namespace IXRARIO.DAL.Stubs
             for (int i = 0; i < kinds.Length; i++)
             {
                 string declared = reader.GetDataTypeName(i).ToLowerInvariant();
-                object sample = rows.Find(row => !(row[i] is DBNull))?[i];
                 if (declared.Length == 0 || declared == "blob")
                 {
+                    object sample = rows.Find(row => !(row[i] is DBNull))?[i];
                     declared = sample is long ? "int" : sample is double ? "float" : "";
                 }
                 kinds[i] = declared.Contains("bit") ? "bit" : declared.Contains("bigint") ? "bigint" : declared.Contains("int") ? "int"
                     : declared.Contains("dec") || declared.Contains("num") || declared.Contains("money") ? "decimal"
                     : declared.Contains("float") || declared.Contains("real") || declared.Contains("double") ? "float"
                     : declared.Contains("date") ? "datetime" : "nvarchar";
-                foreach (object[] row in rows.FindAll(row => kinds[i] == "decimal" && !(row[i] is DBNull)))
+                if (kinds[i] == "decimal")
                 {
-                    row[i] = Convert.ToDecimal(row[i], CultureInfo.InvariantCulture);
-                    scales[i] = Math.Max(scales[i], ((decimal)row[i]).Scale);
+                    foreach (object[] row in rows.FindAll(row => !(row[i] is DBNull)))
+                    {
+                        row[i] = Convert.ToDecimal(row[i], CultureInfo.InvariantCulture);
+                        scales[i] = Math.Max(scales[i], ((decimal)row[i]).Scale);
+                    }
                 }
                 reply.Write(0);
                 reply.Write((short)1);
