@@ -23,6 +23,8 @@ namespace IXRARIO.DAL.Gateway
                             object val = row[prop.Name];
                             if (val == System.DBNull.Value)
                             { val = null; }
+                            else
+                            { val = Convert.ChangeType(val, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType); }
                             prop.SetValue(obj, val, null);
                         }
                         catch

@@ -57,9 +57,9 @@ namespace IXRARIO.DAL.Gateway
                         SqlCommand cmd = new SqlCommand(item, dbCon.Connect);
                         cmd.Transaction = transaction;
                         cmd.ExecuteNonQuery();
-                        results.ResultState = true;
                     }
                     transaction.Commit();
+                    results.ResultState = true;
                 }
             }
             catch (Exception ex)
