@@ -144,7 +144,6 @@ namespace IXRARIO.DAL.Gateway
         // Check if table exist
         public bool TableExists(string tableName)
         {
-            Result results = new Result();
             if (dbCon.Connect != null)
             {
                 try
